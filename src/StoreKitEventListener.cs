@@ -1,0 +1,8 @@
+using UnityEngine;
+using Prime31;
+
+
+public class StoreKitEventListener : MonoBehaviour
+{
+
+}
