@@ -50,9 +50,9 @@ public class Danger : MonoBehaviour {
                 }
 
                 bool q = FlashingType.NoFlashing != _flashingType;
-                // The label shows only in the Custom game mode; the sprites show in any mode
+                // The label shows only in the Dynamic game mode; the sprites show in any mode
                 // except NoFlashing.
-                if (Settings.CurrentGameMode != GameMode2.Custom)
+                if (Settings.CurrentGameMode != Settings.GameMode.Dynamic)
                 {
                     q = false;
                 }
@@ -88,9 +88,8 @@ public class Danger : MonoBehaviour {
 
         float t = Time.realtimeSinceStartup;
         float s = Mathf.Sin(t * period);
-        // Grows with total time since startup, not frame time, so it reaches 1 within about five
-        // seconds of launch.
-        amplify = Mathf.Clamp01( amplify + Time.realtimeSinceStartup * 0.2f);
+        // Grows with frame time, so it reaches 1 about five seconds after flashing starts.
+        amplify = Mathf.Clamp01( amplify + Time.deltaTime * 0.2f);
 
 
         Color c = OwnSprites[0].color;

@@ -503,6 +503,7 @@ public class Gameplay : MonoBehaviour
         if(_countdown < 0)
         {
             CurrentStatus = PlayStatus.Running;
+            AvailInput = true;
 
             HUDManager.Instance.fxController.CreateFlyText(Color.white, "GO", 1.5f);
             SoundEngine.Sound2D.Play(SoundEngine.Waves2D._go);
@@ -514,15 +515,14 @@ public class Gameplay : MonoBehaviour
     void CheckWin()
     {
         // Fewer than 2 filled cells means no pair can remain, so the board counts as cleared. The
-        // status is set to PostgameplayLose here too. That stops input and the timer, and
-        // Postgameplay(true) still reports a win after 2 s.
+        // status stops input and the timer, and Postgameplay(true) reports the win after 2 s.
         if(Plate.GetFilledCellsCount() < 2)
         {
             Plate.RotateOnHalf(false);
             AvailInput = false;
             HUDManager.Instance.HidePanel(false);
             SoundEngine.Sound2D.Play(SoundEngine.Waves2D.Win);
-            CurrentStatus = PlayStatus.PostgameplayLose;
+            CurrentStatus = PlayStatus.PostgameplayWin;
             DefferedActionTimer.Create(()=> 
             {
                 Postgameplay(true); 

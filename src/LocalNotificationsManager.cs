@@ -69,10 +69,14 @@ public	class	LocalNotificationsManager : MonoBehaviour
 
 	private	void	ClearNotifications ()
 	{
+		AllNotifications.Clear();
 	}// ClearNotifications ()
 
 	private	void	CreateLocalNotifications ()
 	{
+		// The bonus shows once the minute stored under DBKey has passed, as CheckDailyBonus checks.
+		DateTime	bonusTime	= new DateTime(2000, 1, 1, 0, 0, 0).AddMinutes(PlayerPrefs.GetInt(DBKey)+1);
+		AllNotifications.Add(new Notification("Daily prize", "Come back and get your daily prize!", CorrectNight2MorningTime(bonusTime)));
 	}// CreateLocalNotifications ()
 
 	//---------------------------------------------------------------------------

@@ -44,12 +44,12 @@ public class MessageBox : MonoBehaviour {
 
 	public GameObject AddPrefabFromResources(string prefabPath)
 	{
-		return UIUtils.LoadPrefabFromResources (prefabPath, ContentParent);
+		return Utils.LoadPrefabFromResources (prefabPath, ContentParent);
 	}
 
 	public GameObject InstantiatePrefab( GameObject prefab )
 	{
-		return UIUtils.InstantiatePrefab( prefab, ContentParent );
+		return Utils.InstantiatePrefab( prefab, ContentParent );
 	}
 
     public bool Visible

@@ -13,6 +13,7 @@ public class PMSettingsContent : PMContent
 		int volInt = Mathf.RoundToInt(20.0f * Settings.SoundVolume);
 		float volFloat = volInt;
 		volumeBar.SetVolume(volFloat / 20.0f);
+		scrollBar.scrollValue = volFloat / 20.0f;
 		scrollBar.onChange = OnScrollbar;
 		ButtonBack.SetOnClickDelegate(OnButtonBackClick);
 

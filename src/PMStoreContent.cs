@@ -14,10 +14,6 @@ public class PMStoreContent : PMContent
 	private void Start()
 	{
 		ButtonBack.SetOnClickDelegate(OnButtonBackClick);
-
-		// Remembers whether the close button was visible when the store started, so hiding it
-		// during a spin can be undone.
-		ButtonResumeIsDefaultEnable = _parentWnd.ButtonClose.gameObject.activeSelf;
 	}
 
 	private void OnButtonBackClick()
@@ -85,6 +81,9 @@ public class PMStoreContent : PMContent
 
 	private void OnEnable()
 	{
+		// Remembers whether the close button was visible when the store opened, so hiding it
+		// during a spin can be undone.
+		ButtonResumeIsDefaultEnable = _parentWnd.ButtonClose.gameObject.activeSelf;
 		SetSpin();
 		// Every time the store opens, it shows the spinner until the shop reports whether it is
 		// available.

@@ -102,6 +102,8 @@ namespace SoundEngine
         static void LoadMusicList()
         {
             _musicList.Clear();
+            foreach (AudioClip clip in Resources.LoadAll(FilesPath, typeof(AudioClip)))
+                _musicList[(clip.name + ".wav").ToLower()] = clip.name;
         }
 
 
