@@ -22,6 +22,16 @@ public abstract class GameTest : IDisposable
 		Engine.SetScreen(160, 160, 160);
 		Engine.SetPrefsFile(PrefsFile);
 		Console.SetError(_errors);
+		// A fresh install's crystals, so that a round deals the same board whatever ran before.
+		SetCount(Inventory.InventoryItemType.RedCrystal, 1);
+		SetCount(Inventory.InventoryItemType.YellowCrystal, 3);
+		SetCount(Inventory.InventoryItemType.BlueCrystal, 5);
+		SetCount(Inventory.InventoryItemType.FullGameVersion, 0);
+	}
+
+	protected static void SetCount(Inventory.InventoryItemType item, int count)
+	{
+		Inventory.AddItem(item, count - Inventory.GetHaveItemCount(item));
 	}
 
 	public void Dispose()

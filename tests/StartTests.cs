@@ -1,21 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Xunit;
 
 public class StartTests : GameTest
 {
 	[Fact]
-	public void LaunchOpensTheMainMenu()
+	public void StartReadsItsArgumentsOpensTheMenuAndSavesOnQuit()
 	{
-		Launch();
-		string screen = Program.ScreenText();
-		Assert.Contains("window: PauseMessage", screen);
-		Assert.Contains("click: ButtonNewGame ButtonSettings ButtonStore", screen);
+		Gameplay.CurrentStatus = Gameplay.PlayStatus.SelectGame;
+		TextWriter stdout = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetIn(new StringReader("click ButtonSettings\nquit\n"));
+		Console.SetOut(output);
+		try
+		{
+			typeof(Program).Assembly.EntryPoint.Invoke(null, new object[] { new[] { "160", "160", "160", PrefsFile } });
+		}
+		finally
+		{
+			Console.SetOut(stdout);
+		}
+		Assert.Contains("window: PauseMessage", output.ToString());
+		Assert.Contains("scroll VolumeScrollBar", output.ToString());
+		Assert.Contains("DAILYBONUS", File.ReadAllText(PrefsFile));
 	}
 
 	[Fact]
-	public void RoundStartedFromTheMenuRuns()
+	public void APlayerClearsTheSmallBoardFromThePrintedScreen()
 	{
 		StartRound();
-		Assert.Equal(Gameplay.PlayStatus.Running, Gameplay.CurrentStatus);
-		Assert.Contains("board 4x3", Program.ScreenText());
+		for (int turn = 0; turn < 40 && Gameplay.CurrentStatus == Gameplay.PlayStatus.Running; turn++)
+		{
+			Dictionary<string, string> board = ReadBoard(Program.ScreenText());
+			foreach (var tiles in board.GroupBy(cell => cell.Value).Where(g => g.Count() > 1))
+			{
+				string[] cells = tiles.Select(cell => cell.Key).ToArray();
+				Do("tap " + cells[0], "tap " + cells[1]);
+				if (ReadBoard(Program.ScreenText()).Count < board.Count)
+					break;
+			}
+		}
+		Assert.Equal(Gameplay.PlayStatus.PostgameplayWin, Gameplay.CurrentStatus);
+		Wait(2.5f);
+		Assert.Contains("window: PostgameplayMessage", Program.ScreenText());
+	}
+
+	// "X Y" of each printed cell showing a tile, with its number.
+	static Dictionary<string, string> ReadBoard(string screen)
+	{
+		string[] lines = screen.Split('\n');
+		int top = Array.FindIndex(lines, l => l.StartsWith("board ")) + 2;
+		Dictionary<string, string> board = new Dictionary<string, string>();
+		for (int row = top; lines[row].Length > 3 && char.IsDigit(lines[row].Trim()[0]); row++)
+		{
+			string y = lines[row].Substring(0, 3).Trim();
+			for (int x = 0; 3 + 3 * x + 3 <= lines[row].Length; x++)
+			{
+				string cell = lines[row].Substring(4 + 3 * x, 2).Trim();
+				if (cell.All(char.IsDigit))
+					board[x + " " + y] = cell;
+			}
+		}
+		return board;
 	}
 }
