@@ -163,7 +163,7 @@ public static class Program
 	}
 
 	// Top row first: each cell's drawn tile number, ## a stone, . empty, R Y B a crystal lying on
-	// it, * selected.
+	// it, * after a selected cell.
 	static void Board(StringBuilder s)
 	{
 		GameplayVisual visual = Gameplay.Instance.Visual;
@@ -184,7 +184,7 @@ public static class Program
 		s.Append("board ").Append(w).Append('x').Append(h).AppendLine(" (tap X Y)");
 		s.Append("   ");
 		for (int x = 0; x < w; x++)
-			s.Append(x.ToString().PadLeft(3));
+			s.Append(x.ToString().PadLeft(3)).Append(' ');
 		s.AppendLine();
 		for (int y = h - 1; y >= 0; y--)
 		{
@@ -195,7 +195,7 @@ public static class Program
 				char crystal;
 				string cell = state == Plate.STATE_HACK ? "##" : state > 0 ? state.ToString() : state < 0 ? "?" : crystals.TryGetValue((x, y), out crystal) ? crystal.ToString() : ".";
 				bool selected = (sel.x == x && sel.y == y) || (sel.z == x && sel.w == y);
-				s.Append(selected ? '*' : ' ').Append(cell.PadLeft(2));
+				s.Append(cell.PadLeft(3)).Append(selected ? '*' : ' ');
 			}
 			s.AppendLine();
 		}

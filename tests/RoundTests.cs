@@ -10,13 +10,13 @@ using Xunit;
 public class RoundTests : GameTest
 {
 	// The drawn board from the screen text, top row first: tile number, "." empty, R Y B a crystal,
-	// "*" before a selected cell.
+	// "*" after a selected cell.
 	static string[][] Board(string screen)
 	{
 		string[] lines = screen.Split('\n');
 		int top = Array.FindIndex(lines, l => l.StartsWith("board ")) + 2;
 		return lines.Skip(top).Take(Plate.GetHeight())
-			.Select(l => Enumerable.Range(0, Plate.GetWidth()).Select(x => l.Substring(3 + x * 3, 3).Trim()).ToArray()).ToArray();
+			.Select(l => Enumerable.Range(0, Plate.GetWidth()).Select(x => l.Substring(3 + x * 4, 4).Trim()).ToArray()).ToArray();
 	}
 
 	static string At(string screen, Cell c)
@@ -84,7 +84,7 @@ public class RoundTests : GameTest
 		string screen = Do("tap 3 1");
 		Assert.Equal(1, Plate.GetCellState(0, 1));
 		Assert.Equal(1, Plate.GetCellState(3, 1));
-		Assert.StartsWith("*", At(screen, new Cell { X = 3, Y = 1 }));
+		Assert.EndsWith("*", At(screen, new Cell { X = 3, Y = 1 }));
 		FXController fx = HUDManager.Instance.fxController;
 		Assert.True(Beams(fx.OriginalRedShuft).r > 0);
 		Assert.Equal(0f, Beams(fx.OriginalBlueShuft).b);
@@ -138,7 +138,7 @@ public class RoundTests : GameTest
 		string screen = Do("click ButtonYellowCrystal");
 		string[][] board = Board(screen);
 		var lit = (from y in Enumerable.Range(0, 3) from x in Enumerable.Range(0, 4)
-			where board[2 - y][x].StartsWith("*") select new Cell { X = x, Y = y }).ToList();
+			where board[2 - y][x].EndsWith("*") select new Cell { X = x, Y = y }).ToList();
 		Assert.Equal(2, lit.Count);
 		Assert.Equal(At(screen, lit[0]), At(screen, lit[1]));
 		Assert.Equal(yellow - 1, Count(Inventory.InventoryItemType.YellowCrystal));

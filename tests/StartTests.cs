@@ -56,9 +56,9 @@ public class StartTests : GameTest
 		for (int row = top; lines[row].Length > 3 && char.IsDigit(lines[row].Trim()[0]); row++)
 		{
 			string y = lines[row].Substring(0, 3).Trim();
-			for (int x = 0; 3 + 3 * x + 3 <= lines[row].Length; x++)
+			for (int x = 0; 3 + 4 * x + 3 <= lines[row].Length; x++)
 			{
-				string cell = lines[row].Substring(4 + 3 * x, 2).Trim();
+				string cell = lines[row].Substring(3 + 4 * x, 3).Trim();
 				if (cell.All(char.IsDigit))
 					board[x + " " + y] = cell;
 			}
