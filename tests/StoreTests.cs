@@ -33,7 +33,8 @@ public class StoreTests : GameTest, System.IDisposable
 	{
 		Settings.SoundVolume = 1f;
 		Launch();
-		Do("click ButtonSettings", "scroll VolumeScrollBar 0.37", "wait 0.5");
+		Assert.Contains("scroll VolumeScrollBar 1.00", Do("click ButtonSettings"));
+		Do("scroll VolumeScrollBar 0.37", "wait 0.5");
 		Assert.Equal(0.35f, Settings.SoundVolume, 4);
 		Assert.Equal(0.35f, WindowTests.Part("Bar").localScale.x, 4);
 		Assert.Equal(0.35f, AudioListener.volume, 4);
