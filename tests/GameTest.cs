@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Stubs;
 using UnityEngine;
 using Xunit;
@@ -39,6 +40,18 @@ public abstract class GameTest : IDisposable
 		Engine.Reset();
 		File.Delete(PrefsFile);
 		Assert.False(_errors.ToString().Contains("Exception"), _errors.ToString());
+	}
+
+	/// <summary>
+	/// The board as the start prints it, top row first: a tile's number, "." empty, R Y B a crystal,
+	/// "*" after a selected cell.
+	/// </summary>
+	protected static string[][] PrintedBoard(string screen)
+	{
+		string[] lines = screen.Split('\n');
+		int top = Array.FindIndex(lines, l => l.StartsWith("board ")) + 2;
+		return lines.Skip(top).Take(Plate.GetHeight())
+			.Select(l => Enumerable.Range(0, Plate.GetWidth()).Select(x => l.Substring(3 + x * 4, 4).Trim()).ToArray()).ToArray();
 	}
 
 	protected static void Wait(float seconds)

@@ -9,11 +9,6 @@ using Xunit;
 /// </summary>
 public class HudTests : GameTest
 {
-	static Inventory.InventoryItem Item(Inventory.InventoryItemType type)
-	{
-		return Inventory.GetInventoryItem(type);
-	}
-
 	[Fact]
 	public void PauseButtonOpensThePauseWindow()
 	{
@@ -48,7 +43,7 @@ public class HudTests : GameTest
 		float left = Gameplay.Instance.GetLeftTime();
 		Do("click ButtonBlueCrystal");
 		Assert.InRange(Gameplay.Instance.GetLeftTime() - left, 0.3f, 0.34f);
-		Assert.Equal(0, Item(Inventory.InventoryItemType.BlueCrystal).GetHaveCount());
+		Assert.Equal(0, Inventory.GetHaveItemCount(Inventory.InventoryItemType.BlueCrystal));
 	}
 
 	// With none held the button opens the store; closing it uses one if one was bought.
@@ -71,7 +66,7 @@ public class HudTests : GameTest
 		}
 		Do("click ButtonClose", "wait 0.5");
 		Assert.Equal(Gameplay.PlayStatus.Running, Gameplay.CurrentStatus);
-		Assert.Equal(left, Item(type).GetHaveCount());
+		Assert.Equal(left, Inventory.GetHaveItemCount(type));
 	}
 
 	[Theory]

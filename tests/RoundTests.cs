@@ -9,19 +9,9 @@ using Xunit;
 /// </summary>
 public class RoundTests : GameTest
 {
-	// The drawn board from the screen text, top row first: tile number, "." empty, R Y B a crystal,
-	// "*" after a selected cell.
-	static string[][] Board(string screen)
-	{
-		string[] lines = screen.Split('\n');
-		int top = Array.FindIndex(lines, l => l.StartsWith("board ")) + 2;
-		return lines.Skip(top).Take(Plate.GetHeight())
-			.Select(l => Enumerable.Range(0, Plate.GetWidth()).Select(x => l.Substring(3 + x * 4, 4).Trim()).ToArray()).ToArray();
-	}
-
 	static string At(string screen, Cell c)
 	{
-		return Board(screen)[Plate.GetHeight() - 1 - c.Y][c.X];
+		return PrintedBoard(screen)[Plate.GetHeight() - 1 - c.Y][c.X];
 	}
 
 	static Cell[] LinkablePair()
@@ -41,16 +31,11 @@ public class RoundTests : GameTest
 		return shuft.MRenderer.sharedMaterial.GetColor("_TintColor");
 	}
 
-	static int Count(Inventory.InventoryItemType type)
-	{
-		return Inventory.GetHaveItemCount(type);
-	}
-
 	[Fact]
 	public void RoundShowsABoardOfPairedTiles()
 	{
 		StartRound();
-		var tiles = Board(Program.ScreenText()).SelectMany(r => r).ToList();
+		var tiles = PrintedBoard(Program.ScreenText()).SelectMany(r => r).ToList();
 		Assert.Equal(12, tiles.Count(t => int.TryParse(t, out _)));
 		Assert.All(tiles.GroupBy(t => t), g => Assert.Equal(0, g.Count() % 2));
 	}
@@ -96,7 +81,7 @@ public class RoundTests : GameTest
 		StartRound();
 		Plate.ClearCrystals();
 		Plate.FillCrystals(0, 0, 12);
-		int blue = Count(Inventory.InventoryItemType.BlueCrystal);
+		int blue = Inventory.GetHaveItemCount(Inventory.InventoryItemType.BlueCrystal);
 		Cell[] pair = LinkablePair();
 		Tap(pair[0]);
 		string screen = Tap(pair[1]);
@@ -105,7 +90,7 @@ public class RoundTests : GameTest
 		screen = Tap(pair[0]);
 		Assert.Equal(".", At(screen, pair[0]));
 		Assert.Equal("B", At(screen, pair[1]));
-		Assert.Equal(blue + 1, Count(Inventory.InventoryItemType.BlueCrystal));
+		Assert.Equal(blue + 1, Inventory.GetHaveItemCount(Inventory.InventoryItemType.BlueCrystal));
 	}
 
 	[Fact]
@@ -117,15 +102,15 @@ public class RoundTests : GameTest
 		Tap(pair[0]);
 		Tap(pair[1]);
 		Inventory.AddItem(Inventory.InventoryItemType.RedCrystal, 1);
-		int red = Count(Inventory.InventoryItemType.RedCrystal);
-		string[] before = Board(Program.ScreenText()).SelectMany(r => r).ToArray();
+		int red = Inventory.GetHaveItemCount(Inventory.InventoryItemType.RedCrystal);
+		string[] before = PrintedBoard(Program.ScreenText()).SelectMany(r => r).ToArray();
 		string screen = Do("click ButtonRedCrystal", "wait 1");
-		string[] after = Board(screen).SelectMany(r => r).ToArray();
+		string[] after = PrintedBoard(screen).SelectMany(r => r).ToArray();
 		Assert.NotEqual(before, after);
 		Assert.Equal(before.OrderBy(t => t), after.OrderBy(t => t));
 		Assert.Equal(".", At(screen, pair[0]));
 		Assert.Equal(".", At(screen, pair[1]));
-		Assert.Equal(red - 1, Count(Inventory.InventoryItemType.RedCrystal));
+		Assert.Equal(red - 1, Inventory.GetHaveItemCount(Inventory.InventoryItemType.RedCrystal));
 	}
 
 	[Fact]
@@ -134,14 +119,14 @@ public class RoundTests : GameTest
 		StartRound();
 		Plate.ClearCrystals();
 		Inventory.AddItem(Inventory.InventoryItemType.YellowCrystal, 1);
-		int yellow = Count(Inventory.InventoryItemType.YellowCrystal);
+		int yellow = Inventory.GetHaveItemCount(Inventory.InventoryItemType.YellowCrystal);
 		string screen = Do("click ButtonYellowCrystal");
-		string[][] board = Board(screen);
+		string[][] board = PrintedBoard(screen);
 		var lit = (from y in Enumerable.Range(0, 3) from x in Enumerable.Range(0, 4)
 			where board[2 - y][x].EndsWith("*") select new Cell { X = x, Y = y }).ToList();
 		Assert.Equal(2, lit.Count);
 		Assert.Equal(At(screen, lit[0]), At(screen, lit[1]));
-		Assert.Equal(yellow - 1, Count(Inventory.InventoryItemType.YellowCrystal));
+		Assert.Equal(yellow - 1, Inventory.GetHaveItemCount(Inventory.InventoryItemType.YellowCrystal));
 		Tap(lit[0]);
 		screen = Tap(lit[1]);
 		Assert.Equal(".", At(screen, lit[0]));

@@ -50,19 +50,15 @@ public class StartTests : GameTest
 	// "X Y" of each printed cell showing a tile, with its number.
 	static Dictionary<string, string> ReadBoard(string screen)
 	{
-		string[] lines = screen.Split('\n');
-		int top = Array.FindIndex(lines, l => l.StartsWith("board ")) + 2;
+		string[][] rows = PrintedBoard(screen);
 		Dictionary<string, string> board = new Dictionary<string, string>();
-		for (int row = top; lines[row].Length > 3 && char.IsDigit(lines[row].Trim()[0]); row++)
-		{
-			string y = lines[row].Substring(0, 3).Trim();
-			for (int x = 0; 3 + 4 * x + 3 <= lines[row].Length; x++)
+		for (int y = 0; y < rows.Length; y++)
+			for (int x = 0; x < rows[y].Length; x++)
 			{
-				string cell = lines[row].Substring(3 + 4 * x, 3).Trim();
+				string cell = rows[rows.Length - 1 - y][x].TrimEnd('*');
 				if (cell.All(char.IsDigit))
 					board[x + " " + y] = cell;
 			}
-		}
 		return board;
 	}
 }
