@@ -16,7 +16,6 @@ public static class SceneBuilder
 		GameObject localization = Root("Localization");
 		Localization loc = localization.AddComponent<Localization>();
 		loc.languages = new[] { Resources.Load("Localization/English") as TextAsset, Resources.Load("Localization/Russian") as TextAsset };
-		loc.currentLanguage = "English";
 		localization.SetActive(true);
 
 		// The board: cameras, the plates and their touch cells, the crystals and their templates.

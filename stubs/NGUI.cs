@@ -1,5 +1,5 @@
 // Stands in for NGUI: the widgets (UILabel, UISprite), UIAtlas, UIRoot, UIScrollBar, UIPopupList,
-// SpringPanel and Localization. Nothing is drawn; the state a renderer would read is kept.
+// SpringPanel, Localization and UILocalize. Nothing is drawn; the state a renderer would read is kept.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -103,23 +103,63 @@ public class SpringPanel : MonoBehaviour
 	}
 }
 
-// Languages are TextAssets named after the language; currentLanguage picks one of them.
+// Languages are TextAssets named after the language, of "key = value" lines; currentLanguage picks
+// one of them as the dictionary, keeps its name in PlayerPrefs ("Language") and sends OnLocalize to
+// the UI. On waking it takes the saved language, else the first one.
 public class Localization : MonoBehaviour
 {
 	public static Localization instance { get; private set; }
 
 	public TextAsset[] languages;
 	[SerializeField] string _currentLanguage;
+	Dictionary<string, string> _dictionary = new Dictionary<string, string>();
 
 	public string currentLanguage
 	{
-		get { return _currentLanguage ?? (languages != null && languages.Length > 0 ? languages[0].name : null); }
+		get { return _currentLanguage; }
 		set
 		{
-			if (languages != null && Array.Exists(languages, l => l != null && l.name == value)) _currentLanguage = value;
+			TextAsset asset = languages == null ? null : Array.Find(languages, l => l != null && l.name == value);
+			if (asset == null) return;
+			_currentLanguage = value;
+			_dictionary = new Dictionary<string, string>();
+			foreach (string line in asset.text.Split('\n'))
+			{
+				int eq = line.IndexOf('=');
+				if (eq > 0) _dictionary[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+			}
+			PlayerPrefs.SetString("Language", value);
+			foreach (UnityEngine.Object o in FindObjectsOfType(typeof(UILocalize))) ((UILocalize)o).gameObject.SendMessage("OnLocalize", this);
 		}
 	}
 
-	void Awake() { instance = this; }
+	// The current language's value for key, or null.
+	public string Get(string key)
+	{
+		string value;
+		return key != null && _dictionary.TryGetValue(key, out value) ? value : null;
+	}
+
+	void Awake()
+	{
+		instance = this;
+		currentLanguage = PlayerPrefs.GetString("Language", languages != null && languages.Length > 0 ? languages[0].name : null);
+	}
+
 	void OnDestroy() { if (instance == this) instance = null; }
+}
+
+// On a UILabel: sets its text to the current language's value for key when it is enabled and on
+// OnLocalize; a key the dictionary lacks leaves the text as it is.
+public class UILocalize : MonoBehaviour
+{
+	public string key;
+
+	void OnEnable() { OnLocalize(Localization.instance); }
+
+	void OnLocalize(Localization loc)
+	{
+		string value = loc == null ? null : loc.Get(key);
+		if (value != null) GetComponent<UILabel>().text = value;
+	}
 }

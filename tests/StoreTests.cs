@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using Stubs;
 using UnityEngine;
 using Xunit;
 using Item = Inventory.InventoryItemType;
@@ -51,8 +52,16 @@ public class StoreTests : GameTest, System.IDisposable
 	{
 		Launch();
 		Assert.Contains("select LanguageSelection English of English, Russian", Do("click ButtonSettings"));
-		Do("select LanguageSelection Russian");
-		Assert.Equal("Russian", Localization.instance.currentLanguage);
+		Assert.Contains("ButtonSettingsBack/Caption: Назад", Do("select LanguageSelection Russian"));
+		Assert.Contains("ButtonNewGame/Caption: Новая игра", Do("click ButtonSettingsBack"));
+		Do("quit");
+
+		Engine.Reset();
+		Engine.SetPrefsFile(PrefsFile);
+		Launch();
+		Assert.Contains("ButtonNewGame/Caption: Новая игра", Do("wait 0.1"));
+		Assert.Contains("select LanguageSelection Russian of English, Russian", Do("click ButtonSettings"));
+		Assert.Contains("ButtonSettingsBack/Caption: Back", Do("select LanguageSelection English"));
 	}
 
 	[Fact]
