@@ -50,6 +50,7 @@ public static class SceneBuilder
 		hud.Panel = Child("Panel", hud.transform).transform;
 		hud.ButtonPause = MakeButton("ButtonPause", hud.Panel, "II");
 		UILabel labelDifficulty = Label("LabelDifficulty", hud.Panel, "");
+		labelDifficulty.gameObject.AddComponent<FontAutocolor>();
 		hud.TimerPanel = Child("TimerPanel", hud.Panel);
 		hud.TimeBar = Child("TimeBar", hud.TimerPanel.transform).transform;
 		Child("Sprite", hud.TimeBar).AddComponent<UISprite>();
@@ -150,12 +151,13 @@ public static class SceneBuilder
 		return label;
 	}
 
-	// Button reads its "Background" sprite and "Caption" label when it wakes.
+	// Button reads its "Background" sprite and "Caption" label when it wakes. The HUD's buttons
+	// lie over the skin's background, so their captions take the skin's colour.
 	static Button MakeButton(string name, Transform parent, string caption)
 	{
 		GameObject go = Child(name, parent);
 		Child("Background", go.transform).AddComponent<UISprite>();
-		Label("Caption", go.transform, caption);
+		Label("Caption", go.transform, caption).gameObject.AddComponent<FontAutocolor>();
 		return go.AddComponent<Button>();
 	}
 

@@ -34,10 +34,13 @@ public class SkinTests : GameTest
 		StartRound();
 		Assert.Equal("Halloween", SkinsController.CurrentSkin.name);
 		Assert.True(DrawnWith(SkinsController.CurrentSkin));
+		UILabel caption = GameObject.Find("ButtonPause").transform.FindChild("Caption").GetComponent<UILabel>();
+		Assert.Equal((Color.white * 3 + SkinsController.CurrentSkin.UIColor) * 0.25f, caption.color);
 
 		Do("click ButtonPause", "click ButtonSettings", "click SkinGalaxy", "click ButtonSettingsBack", "click ButtonResume", "wait 1");
 		Assert.Equal("Galaxy", SkinsController.CurrentSkin.name);
 		Assert.True(DrawnWith(SkinsController.CurrentSkin));
+		Assert.Equal((Color.white * 3 + SkinsController.CurrentSkin.UIColor) * 0.25f, caption.color);
 
 		Engine.Reset();
 		Engine.SetPrefsFile(PrefsFile);
