@@ -33,7 +33,7 @@ public class Button : ButtonHelper
 	
 	/// <summary>
 	/// Expects children named "Background", "BackgroundPressed" and "Caption"; any of them may be
-	/// missing, but the tap box size reads the background scale.
+	/// missing.
 	/// </summary>
 	private void CheckChanges() {
         Transform t = null;
@@ -69,8 +69,8 @@ public class Button : ButtonHelper
 		b.center = Vector3.zero;
 		// With Width 500 and a factor of 1.2 the tap zone is 600 wide; factors above 1 widen it
 		// past the visible sprite.
-		float s_x = TapZoneXScaleFactor * _backgroundSprite.transform.localScale.x;
-		float s_y = TapZoneYScaleFactor * _backgroundSprite.transform.localScale.y;
+		float s_x = TapZoneXScaleFactor * Width;
+		float s_y = TapZoneYScaleFactor * Height;
 		b.size = new Vector3( s_x, s_y, 1.0f );
 	}
 

@@ -45,7 +45,7 @@ public class GorillaEmotions : MonoBehaviour {
     }
 
     void OnDestroy() {
-        _instance = null;
+        if (_instance == this) _instance = null;
     }
     /// <summary>
     /// Inspector triggers. Each one is consumed and cleared on the next Update.

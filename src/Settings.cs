@@ -132,8 +132,8 @@ public static class Settings
 	}
 
 	/// <summary>
-	/// The wipe happens first. Each Clear then writes its default back, so these three keys exist
-	/// again before saving.
+	/// The wipe happens first. Each Clear then writes its default back, so these keys exist again
+	/// before saving.
 	/// </summary>
 	public static void ResetToDefault() {
 		StorageHelper.Clear(false);
@@ -141,6 +141,10 @@ public static class Settings
         _playerLevel.Clear();
         _soundVolume.Clear();
         _musicVolume.Clear();
+        _tutorialPassed.Clear();
+        _boardLevel.Clear();
+        _currentSkin.Clear();
+        _gameMode.Clear();
 
 		StorageHelper.Save();
 	}

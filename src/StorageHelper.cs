@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -6,6 +7,11 @@ using UnityEngine;
 /// </summary>
 public static class StorageHelper {
 	private static T ConvertValue<T>(string value) {
+		// Vectors are stored in their text form, e.g. "(1.5, -2.0, 3.0)".
+		if (typeof(T) == typeof(Vector3) || typeof(T) == typeof(Vector4)) {
+			float[] c = Array.ConvertAll(value.Trim('(', ')').Split(','), s => float.Parse(s, CultureInfo.InvariantCulture));
+			return (T)(typeof(T) == typeof(Vector3) ? (object)new Vector3(c[0], c[1], c[2]) : new Vector4(c[0], c[1], c[2], c[3]));
+		}
 		// A stored string that does not parse as T throws instead of returning the default.
 		return (T)Convert.ChangeType(value, typeof(T));
 	}

@@ -69,6 +69,7 @@ public class bigmesh : MonoBehaviour
 
             DoMute();
 
+            Destroy(mFilter.sharedMesh);
             mFilter.mesh = finalPreMesh.ConvertToMesh();
         }
     }

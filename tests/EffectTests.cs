@@ -202,6 +202,8 @@ public class EffectTests : GameTest
 		Assert.Equal(-6.485f, mesh.vertices.Min(v => v.z), 3);
 		Assert.All(mesh.colors, c => Assert.Equal(0f, c.a));
 		Program.Run(15);
+		// The mesh it replaced is destroyed.
+		Assert.True(mesh == null);
 		Color[] colors = go.GetComponent<MeshFilter>().mesh.colors;
 		int first = System.Array.FindIndex(colors, c => c.a == 1);
 		Assert.Equal(0, first % 100);

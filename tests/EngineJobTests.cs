@@ -65,6 +65,8 @@ public class EngineJobTests : GameTest
 		Assert.Equal(b.indexes.Length, back.indexes.Length);
 		for (int i = 0; i < b.indexes.Length; i++)
 			Assert.Equal(b.vertices[b.indexes[i]], back.vertices[back.indexes[i]]);
+		// A premesh made from bare vertices, with no texcoords, copies.
+		Assert.Equal(b.vertices, MCG_PreMesh.CreateByCopy(MCG_PreMesh.CreateByVerticesList(new List<Vector3>(b.vertices))).vertices);
 	}
 
 	static IEnumerable<Vector4> PlateTangents(Mesh mesh, int x, int y)
@@ -234,6 +236,8 @@ public class EngineJobTests : GameTest
 		Engine.Reset();
 		Engine.SetPrefsFile(PrefsFile);
 		Assert.Equal(0.25f, StorageHelper.Get("SoundVolume", 1f));
+		StorageHelper.Set("Spot", new Vector3(1.5f, -2f, 3f));
+		Assert.Equal(new Vector3(1.5f, -2f, 3f), StorageHelper.GetVector3("Spot", Vector3.zero));
 		Launch(dailyBonusDue: true);
 		string screen = Do("click ButtonSettings");
 		Assert.DoesNotContain("DailyBonusMessage", screen);

@@ -59,13 +59,21 @@ public class SoundTests : GameTest
 		Wait(0.3f);
 		Assert.False(first.activeSelf || second.activeSelf);
 		Assert.Same(Sound3D.GetParent(), second.transform.parent);
+		// A copy destroyed with the object it played on is made again.
+		Sound3D.PlayMovableSound(Waves3D.coin, mover);
+		Object.Destroy(mover.gameObject);
+		Wait(0.1f);
+		for (int i = 0; i < 3; i++)
+			Sound3D.PlayStaticSound(Waves3D.coin, Vector3.zero);
+		Assert.True(GameObject.Find("TmpAudioObject - 'coin' Copy 3").GetComponent<AudioSource>().isPlaying);
 	}
 
 	[Fact]
 	public void MusicPlaysThePlaylistAndNextMovesOn()
 	{
 		// An id with no shipped clip adds no track.
-		Music.LoadPlaylist(new List<string> { "theme.wav", "missing.wav", "Theme.wav" }, false);
+		List<string> playlist = new List<string> { "theme.wav", "missing.wav", "Theme.wav" };
+		Music.LoadPlaylist(playlist, false);
 		Assert.Equal(2, Music.TrackCount);
 		Assert.Equal("theme", Music.CurrentTrackName);
 		Music.Volume = 0.5f;
@@ -76,6 +84,12 @@ public class SoundTests : GameTest
 		// At the track's end the next one starts by itself.
 		Wait(0.6f);
 		Assert.Equal("10", Playing(Music.GetTransform()));
+		// Loaded again shuffled while it plays, one track plays at a time.
+		for (int i = 0; i < 4; i++)
+		{
+			Music.LoadPlaylist(playlist, true);
+			Assert.Single(Playing(Music.GetTransform()), c => c == '1');
+		}
 	}
 
 	[Fact]
@@ -93,6 +107,17 @@ public class SoundTests : GameTest
 		Assert.Equal("001", Playing(loop));
 		Wait(0.3f);
 		Assert.Equal("000", Playing(loop));
+		// Switched off during the prelude, it plays the ending and can be switched on again.
+		loop.TurnOn = true;
+		Wait(0.1f);
+		loop.TurnOn = false;
+		loop.SwitchOff();
+		Wait(0.1f);
+		Assert.Equal("001", Playing(loop));
+		Wait(0.3f);
+		loop.TurnOn = true;
+		Wait(0.1f);
+		Assert.Equal("100", Playing(loop));
 	}
 
 	[Fact]
@@ -111,6 +136,12 @@ public class SoundTests : GameTest
 		Assert.InRange(AudioListener.volume, 0.4f, 0.6f);
 		Wait(0.6f);
 		Assert.Equal(0f, AudioListener.volume);
+		SoundFader.ResetNormalVolume();
+		Assert.Equal(1f, AudioListener.volume);
+		// A second fade during a fade still restores the volume from before the first.
+		SoundFader.Fade(1f);
+		Wait(0.5f);
+		SoundFader.Fade(1f);
 		SoundFader.ResetNormalVolume();
 		Assert.Equal(1f, AudioListener.volume);
 	}

@@ -33,6 +33,16 @@ public class WindowTests : GameTest
 	}
 
 	[Fact]
+	public void ButtonWithoutABackgroundTakesItsTapBoxFromItsSize()
+	{
+		GameObject go = new GameObject("Bare");
+		go.SetActive(false);
+		go.AddComponent<Button>().TapZoneXScaleFactor = 1.2f;
+		go.SetActive(true);
+		Assert.Equal(new Vector3(600f, 216f, 1f), go.GetComponent<BoxCollider>().size);
+	}
+
+	[Fact]
 	public void DailyBonusSpinsAndGivesItsPrize()
 	{
 		Launch(dailyBonusDue: true);

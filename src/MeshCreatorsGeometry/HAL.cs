@@ -60,7 +60,7 @@ namespace MeshCreatorsGeometry
 		
 		public static MCG_PreMesh CreateByMesh(Mesh mesh)
 		{
-			return new MCG_PreMesh { vertices = mesh.vertices, normals = mesh.normals, texcoords = mesh.uv, indexes = mesh.triangles, colors = mesh.colors, tangents = mesh.tangents };
+			return new MCG_PreMesh { vertices = mesh.vertices, normals = mesh.normals, texcoords = mesh.uv, texcoords2 = mesh.uv2, indexes = mesh.triangles, colors = mesh.colors, tangents = mesh.tangents };
 		}
 
 		
@@ -86,7 +86,7 @@ namespace MeshCreatorsGeometry
 		{
 			return new MCG_PreMesh {	vertices = (copyFrom.vertices.Clone() as Vector3[]),
 										normals = (copyFrom.normals == null)?null:(copyFrom.normals.Clone() as Vector3[]),
-										texcoords = (copyFrom.texcoords.Clone() as Vector2[]),
+										texcoords = (copyFrom.texcoords == null)?null:(copyFrom.texcoords.Clone() as Vector2[]),
 										texcoords2 = (copyFrom.texcoords2 == null)?null:(copyFrom.texcoords2.Clone() as Vector2[]),
 										indexes = (copyFrom.indexes.Clone() as int[]),
 										tangents = (copyFrom.tangents == null)?null:(copyFrom.tangents.Clone() as Vector4[]),
@@ -421,7 +421,8 @@ namespace MeshCreatorsGeometry
 
 		/// <summary>
 		/// Null channels are replaced with empty arrays so the merge treats this mesh as present. A
-		/// channel that ends up with no entries comes back null after the merge.
+		/// channel that ends up with no entries comes back null after the merge; when there are no
+		/// vertices at all, the empty arrays stay.
 		/// </summary>
 		public void AddPremesh(MCG_PreMesh preMesh)
 		{
@@ -435,6 +436,7 @@ namespace MeshCreatorsGeometry
 
 
 			MCG_PreMesh res = MCG_Base.AccumulateMeshesToPreMesh(this, preMesh);
+			if (null == res) return;
 			this.vertices = res.vertices;
 			this.normals = res.normals;
 			this.tangents = res.tangents;

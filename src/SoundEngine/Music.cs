@@ -48,7 +48,7 @@ namespace SoundEngine
                 return false;
 
             for (int i = 0; i < newtracks.Count; i++)
-                if (!newtracks[i].Contains(prevtracks[i]))
+                if (newtracks[i] != prevtracks[i])
                     return false;
 
             return true;
@@ -262,6 +262,7 @@ namespace SoundEngine
 
         void shuffle()
         {
+            stop();
             int count = playList.Count;
             if (count == 0)
                 return;

@@ -130,11 +130,13 @@ namespace SoundEngine
 
         public void SwitchOn()
         {
+            oldState = StateType.off;
             state = StateType.off_To_On;
         }
 
         public void SwitchOff()
         {
+            oldState = StateType.on;
             state = StateType.on_To_Off;
         }
 

@@ -13,6 +13,8 @@ namespace SoundEngine
 
         SE_Wave_3D_singleTrack[] tracks;
         int nextTrackIndex = -1;
+        AudioClip audioClip;
+        float radius, volume;
 
         /// <summary>
         /// Конструктор
@@ -22,7 +24,9 @@ namespace SoundEngine
         /// <param name="radius">Радиус, в котором срабатываем звуки</param>
         public SE_Wave_3D(String trackPath, int copyCount, float radius, float volume)
         {
-            AudioClip audioClip = Resources.Load(trackPath) as AudioClip;
+            audioClip = Resources.Load(trackPath) as AudioClip;
+            this.radius = radius;
+            this.volume = volume;
             if (audioClip == null)
             {
                 Debug.LogError(String.Format("Track '{0}' not found.", trackPath));
@@ -38,6 +42,9 @@ namespace SoundEngine
         private void processTrack()
         {
             nextTrackIndex = (nextTrackIndex + 1) % tracks.Length;
+            // A copy played on an object is destroyed with that object, so it is made again.
+            if (null == tracks[nextTrackIndex])
+                tracks[nextTrackIndex] = SE_Wave_3D_singleTrack.Create(audioClip, String.Format("TmpAudioObject - '{0}' Copy {1}", audioClip.name, nextTrackIndex + 1), Sound3D.GetParent(), radius, volume);
         }
 
 

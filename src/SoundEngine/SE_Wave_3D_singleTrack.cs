@@ -36,7 +36,7 @@ namespace SoundEngine
 
         private void Start()
         {
-            OnChangeMusicVolume(Settings.SoundVolume);
+            OnChangeSoundVolume(Settings.SoundVolume);
             InitListener(track);
         }
 

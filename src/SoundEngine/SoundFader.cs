@@ -61,9 +61,9 @@ namespace SoundEngine {
 			if (duration < 0.001f) duration = 0.001f;
 			_fadeEndTime = _fadeStartTime + duration;
 
-			// Captured on every Fade call, so a second Fade during a fade records the already
-			// lowered volume.
-			DefVolume = AudioListener.volume;
+			// Captured only when nothing is saved yet, so a second Fade keeps the volume from before
+			// the first.
+			if (!DefVolume.HasValue) DefVolume = AudioListener.volume;
 		}
 
 		private void Update() {
