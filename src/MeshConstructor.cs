@@ -275,24 +275,24 @@ public static class MeshConstructor
                 AddFace(indIndexes, 3, linelen);
                 AddFace(indIndexes, 5, linelen);
 
-                int backFaceVertexIndex = vcount;
+                int nextVertexIndex = vcount;
                 int indStartIndex = vcount;
 
-                _preMesh.vertices[backFaceVertexIndex] = layers[0].vertices[0];
-                _preMesh.normals [backFaceVertexIndex] = new Vector3(0,1,0);
-                ++backFaceVertexIndex;
+                _preMesh.vertices[nextVertexIndex] = layers[0].vertices[0];
+                _preMesh.normals [nextVertexIndex] = new Vector3(0,1,0);
+                ++nextVertexIndex;
                     
-                _preMesh.vertices[backFaceVertexIndex] = layers[2].vertices[0];
-                _preMesh.normals [backFaceVertexIndex] = new Vector3(0,1,0);
-                ++backFaceVertexIndex;
+                _preMesh.vertices[nextVertexIndex] = layers[2].vertices[0];
+                _preMesh.normals [nextVertexIndex] = new Vector3(0,1,0);
+                ++nextVertexIndex;
 
-                _preMesh.vertices[backFaceVertexIndex] = layers[4].vertices[0];
-                _preMesh.normals [backFaceVertexIndex] = new Vector3(0,1,0);
-                ++backFaceVertexIndex;
+                _preMesh.vertices[nextVertexIndex] = layers[4].vertices[0];
+                _preMesh.normals [nextVertexIndex] = new Vector3(0,1,0);
+                ++nextVertexIndex;
 
-                _preMesh.vertices[backFaceVertexIndex] = layers[6].vertices[0];
-                _preMesh.normals [backFaceVertexIndex] = new Vector3(0,1,0);
-                ++backFaceVertexIndex;
+                _preMesh.vertices[nextVertexIndex] = layers[6].vertices[0];
+                _preMesh.normals [nextVertexIndex] = new Vector3(0,1,0);
+                ++nextVertexIndex;
 
                 FrontFaceFirstVertice = indStartIndex;
                 indIndexes.Add(indStartIndex);
@@ -307,9 +307,9 @@ public static class MeshConstructor
 
                 for (int lineID = 0; lineID < 8; ++lineID)
                 {
-                    _preMesh.vertices[backFaceVertexIndex] = layers[lineID].vertices[6];
-                    _preMesh.normals [backFaceVertexIndex] = new Vector3(0, -1, 0);
-                    ++backFaceVertexIndex;
+                    _preMesh.vertices[nextVertexIndex] = layers[lineID].vertices[6];
+                    _preMesh.normals [nextVertexIndex] = new Vector3(0, -1, 0);
+                    ++nextVertexIndex;
                 }
 
                 indIndexes.Add(indStartIndex);
@@ -380,7 +380,7 @@ public static class MeshConstructor
             int startSubmeshVertex = pcount * submeshIndex;
             int endSubmeshVertex = startSubmeshVertex + pcount - BackFaceVerticesCount - 1;
 
-            if (sprite.name == "999") {
+            if (sprite.name == Plate.STATE_HACK.ToString()) {
                 for (int vertexIndex = startSubmeshVertex; vertexIndex <= endSubmeshVertex; ++vertexIndex) {
                     Vector3 v = megaMesh.vertices[vertexIndex];
                     megaMesh.texcoords[vertexIndex] = new Vector2(v.x + 0.5f, v.z + 0.5f);

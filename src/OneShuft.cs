@@ -4,7 +4,7 @@ public class OneShuft : MonoBehaviour
 {
 	public Transform InnerOffset;
 	public float LifeTime = 0.075f;
-	float? _lifeTime;
+	float? _endTime;
 	public float EffectWidth = 50f;
 	public MeshRenderer MRenderer;
 	public Color OwnColor;
@@ -15,36 +15,36 @@ public class OneShuft : MonoBehaviour
 	/// </summary>
 	public void Init (int fromX, int fromY, int toX, int toY)
 	{
-		_lifeTime = Time.realtimeSinceStartup + LifeTime;
-		InnerOffset.transform.localPosition = new Vector3 (fromX, fromY);
+		_endTime = Time.realtimeSinceStartup + LifeTime;
+		InnerOffset.localPosition = new Vector3 (fromX, fromY);
 		gameObject.SetActive (true);
 		if (toX > fromX) {
-			InnerOffset.transform.localRotation = Quaternion.Euler (0, 0, 270);
-			InnerOffset.transform.localScale = new Vector3 (EffectWidth, Mathf.Abs (toX - fromX), 1);
+			InnerOffset.localRotation = Quaternion.Euler (0, 0, 270);
+			InnerOffset.localScale = new Vector3 (EffectWidth, Mathf.Abs (toX - fromX), 1);
 		} else if (toX < fromX) {
-			InnerOffset.transform.localRotation = Quaternion.Euler (0, 0, 90);
-			InnerOffset.transform.localScale = new Vector3 (EffectWidth, Mathf.Abs (toX - fromX), 1);
+			InnerOffset.localRotation = Quaternion.Euler (0, 0, 90);
+			InnerOffset.localScale = new Vector3 (EffectWidth, Mathf.Abs (toX - fromX), 1);
 		} else if (toY > fromY) {
-			InnerOffset.transform.localRotation = Quaternion.Euler (0, 0, 0);
-			InnerOffset.transform.localScale = new Vector3 (EffectWidth, Mathf.Abs (toY - fromY), 1);
+			InnerOffset.localRotation = Quaternion.Euler (0, 0, 0);
+			InnerOffset.localScale = new Vector3 (EffectWidth, Mathf.Abs (toY - fromY), 1);
 		} else if (toY < fromY) {
-			InnerOffset.transform.localRotation = Quaternion.Euler (0, 0, 180);
-			InnerOffset.transform.localScale = new Vector3 (EffectWidth, Mathf.Abs (toY - fromY), 1);
+			InnerOffset.localRotation = Quaternion.Euler (0, 0, 180);
+			InnerOffset.localScale = new Vector3 (EffectWidth, Mathf.Abs (toY - fromY), 1);
 		}
 	}
 	
 	void Update ()
 	{
 		// Does nothing until Init is called.
-		if (_lifeTime == null) {
+		if (_endTime == null) {
 			return;
 		}
-		if (_lifeTime.Value <= Time.realtimeSinceStartup) {
+		if (_endTime.Value <= Time.realtimeSinceStartup) {
 			Destroy (gameObject);
-			_lifeTime = null;
+			_endTime = null;
 			return;
 		}
-		float t = Mathf.Clamp01 ((_lifeTime.Value - Time.realtimeSinceStartup) / LifeTime);
+		float t = Mathf.Clamp01 ((_endTime.Value - Time.realtimeSinceStartup) / LifeTime);
 		// Fades the tint linearly to black over LifeTime; with sharedMaterial every renderer using
 		// this material shows the same tint.
 		MRenderer.sharedMaterial.SetColor ("_TintColor", OwnColor * t);

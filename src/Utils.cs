@@ -41,7 +41,7 @@ public static class Utils
 		List<GameObject> allObjects = new List<GameObject>();
 		for (int i = 0; i < parents.Length; i ++) {
 			if (!allObjects.Contains(parents[i])) {
-				if (parents[i].gameObject.activeSelf) {
+				if (parents[i].activeSelf) {
 					allObjects.Add(parents[i]);
 				}
 			}
@@ -159,8 +159,8 @@ public static class Utils
 		float a = Vector3.Magnitude(pnt1 - pnt0);
 		float b = Vector3.Magnitude(pnt2 - pnt1);
 		float c = Vector3.Magnitude(pnt0 - pnt2);
-		float P = 0.5f * (a + b + c);
-		return Mathf.Sqrt(P * (P - a) * (P - b) * (P - c));
+		float s = 0.5f * (a + b + c);
+		return Mathf.Sqrt(s * (s - a) * (s - b) * (s - c));
 	}
 
     /// <summary>
@@ -184,13 +184,12 @@ public static class Utils
 
         if (null != visualPreMesh) {
             MeshFilter mf = result.AddComponent<MeshFilter>();
-            Mesh mesh = visualPreMesh.ConvertToMesh();
-            mf.mesh = mesh;
+            mf.mesh = visualPreMesh.ConvertToMesh();
         }
 
         if (null != collidePreMesh) {
-            MeshCollider mfc = result.AddComponent<MeshCollider>();
-            mfc.sharedMesh = collidePreMesh.ConvertToMesh();
+            MeshCollider meshCollider = result.AddComponent<MeshCollider>();
+            meshCollider.sharedMesh = collidePreMesh.ConvertToMesh();
         }
 
         return result;
@@ -209,34 +208,34 @@ public static class Utils
         // square roots.
         List<GameObject> list = new List<GameObject>(objects);
 
-        int p1 = list.Count, p2 = list.Count;
-        GameObject[] r = new GameObject[list.Count];
-        float[] r2 = new float[list.Count];
+        int count = list.Count, remaining = list.Count;
+        GameObject[] sorted = new GameObject[list.Count];
+        float[] sqrDistances = new float[list.Count];
         for (int i = 0; i < list.Count; i++) {
-            r2[i] = (fromPoint - list[i].transform.position).sqrMagnitude;
+            sqrDistances[i] = (fromPoint - list[i].transform.position).sqrMagnitude;
         }
 
-        for (int i = 0; i < p1; i++) {
-            float min = r2[0];
-            int min_i = 0;
+        for (int i = 0; i < count; i++) {
+            float min = sqrDistances[0];
+            int minIndex = 0;
 
-            for (int j = 1; j < p2; j++) {
-                if (min > r2[j]) {
-                    min = r2[j];
-                    min_i = j;
+            for (int j = 1; j < remaining; j++) {
+                if (min > sqrDistances[j]) {
+                    min = sqrDistances[j];
+                    minIndex = j;
                 }
             }
 
             //swap
-            r[i] = list[min_i];
+            sorted[i] = list[minIndex];
             // The last candidate fills the chosen slot, so the unsorted candidates stay in the
-            // first p2 entries.
-            list[min_i] = list[p2 - 1];
-            r2[min_i] = r2[p2 - 1];
+            // first remaining entries.
+            list[minIndex] = list[remaining - 1];
+            sqrDistances[minIndex] = sqrDistances[remaining - 1];
 
-            p2--;
+            remaining--;
         }
-        return new List<GameObject>(r);
+        return new List<GameObject>(sorted);
     }
 
 	/// <summary>

@@ -21,8 +21,8 @@ public class bigmesh : MonoBehaviour
     
 	void Start ()
 	{
-	    var arr = new MCG_PreMesh[w*h];
-	    var ii = 0;
+	    var plates = new MCG_PreMesh[w*h];
+	    var plateIndex = 0;
 
 	    startIndexes = new int[w*h];
 
@@ -37,7 +37,7 @@ public class bigmesh : MonoBehaviour
             // at x = 8.
             upperPlate.OffsetPreMesh(new Vector3(1f*(i - w/2), 0f, 1f*(j - h/2)));
 
-	        arr[ii++] = upperPlate;
+	        plates[plateIndex++] = upperPlate;
 
 	        // DoMute assumes every plate has this same vertex count.
 	        onePlateVertCount = upperPlate.vertices.Length;
@@ -46,7 +46,7 @@ public class bigmesh : MonoBehaviour
 	        count++;
 	    }
 
-	    finalPreMesh = MCG_Base.AccumulateMeshesToPreMesh(arr);
+	    finalPreMesh = MCG_Base.AccumulateMeshesToPreMesh(plates);
 	    finalPreMesh.SetColors(new Color(1f, 1f, 1f, 0f));
 
         var mRenderer = gameObject.AddComponent<MeshRenderer>();
@@ -57,15 +57,15 @@ public class bigmesh : MonoBehaviour
 	}
 
     private MeshFilter mFilter;
-    private float lastTime;
+    private float elapsed;
 
     void Update()
     {
-        lastTime += Time.deltaTime;
+        elapsed += Time.deltaTime;
         // Subtracting instead of resetting keeps the half-second cadence from drifting.
-        if (lastTime > .5f)
+        if (elapsed > .5f)
         {
-            lastTime -= .5f;
+            elapsed -= .5f;
 
             DoMute();
 
@@ -76,19 +76,19 @@ public class bigmesh : MonoBehaviour
 
     private void DoMute()
     {
-        var numbersCount = w*h;
+        var plateCount = w*h;
         // Picks one tile index in 0..w*h-1 to make opaque; every other tile goes transparent.
-        var randMax = Random.Range(0, 1000)%numbersCount;
+        var visiblePlate = Random.Range(0, 1000)%plateCount;
 
-        var unvisible = new Color(1f, 1f, 1f, 0f);
+        var invisible = new Color(1f, 1f, 1f, 0f);
         var visible = new Color(1f,  1f,  1f,  1f);
        
         var idx = 0;
-        for (var i = 0; i < numbersCount; i++)
+        for (var i = 0; i < plateCount; i++)
         {
             for (var j = 0; j < onePlateVertCount; j++)
             {
-                finalPreMesh.colors[idx] = randMax != i ? unvisible : visible;
+                finalPreMesh.colors[idx] = visiblePlate != i ? invisible : visible;
                 idx++;
             }
         }

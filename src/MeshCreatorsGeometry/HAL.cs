@@ -120,7 +120,7 @@ namespace MeshCreatorsGeometry
 			// piece to 1000000 indices.
 			int[] submeshIndexes = new int[1000000];          // points to original's meshes indexes
 			
-			int triangleIndex = 0, restIndexesIndex = 0, verticeCount = 0;
+			int triangleIndex = 0, pieceIndexCount = 0, verticeCount = 0;
 			
 			while(true)
 			{
@@ -128,9 +128,9 @@ namespace MeshCreatorsGeometry
 				int v2 = originalMesh.indexes[triangleIndex ++];
 				int v3 = originalMesh.indexes[triangleIndex ++];
 				
-				submeshIndexes[restIndexesIndex ++] = v1;
-				submeshIndexes[restIndexesIndex ++] = v2;
-				submeshIndexes[restIndexesIndex ++] = v3;
+				submeshIndexes[pieceIndexCount ++] = v1;
+				submeshIndexes[pieceIndexCount ++] = v2;
+				submeshIndexes[pieceIndexCount ++] = v3;
 				
 				if(!vertexesIndexes.Contains(v1))	{	++ verticeCount;	vertexesIndexes.Add(v1);	}
 				if(!vertexesIndexes.Contains(v2))	{	++ verticeCount;	vertexesIndexes.Add(v2);	}
@@ -142,10 +142,10 @@ namespace MeshCreatorsGeometry
 				{
 					// The list is built over the whole buffer and then cut to the indices gathered
 					// for this piece.
-					List<int> indexes = new List<int>(submeshIndexes);   indexes = indexes.GetRange(0, restIndexesIndex);
+					List<int> indexes = new List<int>(submeshIndexes);   indexes = indexes.GetRange(0, pieceIndexCount);
 					dividedMesh = CreateBySubmesh(originalMesh, indexes.ToArray());
 					
-					restIndexesIndex = 0;
+					pieceIndexCount = 0;
 					vertexesIndexes.Clear();
 					verticeCount = 0;
 					
@@ -175,8 +175,8 @@ namespace MeshCreatorsGeometry
 
 			// The presence table covers only the span minIndex..maxIndex. For indices 100 to 104
 			// that is 5 entries rather than 105.
-			int offset = maxIndex - minIndex + 1;
-			bool[] presented = new bool[offset];
+			int span = maxIndex - minIndex + 1;
+			bool[] presented = new bool[span];
 			int verticesCount = 0;
 
 			for(int i = 0; i < indsLength; i ++)
@@ -295,7 +295,7 @@ namespace MeshCreatorsGeometry
 			// The atlas coordinate mode is switched for the duration of the loop and restored
 			// afterwards, so the caller's setting is unchanged. The loop reads sprite.inner
 			// directly, with no flip.
-			UIAtlas.Coordinates defaultCoords = atlas.coordinates;
+			UIAtlas.Coordinates savedCoords = atlas.coordinates;
 			atlas.coordinates = UIAtlas.Coordinates.TexCoords;
 			
 			for(int i = firstVertice; i <= lastVertice; i ++)
@@ -303,7 +303,7 @@ namespace MeshCreatorsGeometry
 				texcoords2[i] = new Vector2(sprite.inner.xMin + texcoords2[i].x * sprite.inner.width, sprite.inner.yMin + texcoords2[i].y * sprite.inner.height);
 			}
 			
-			atlas.coordinates = defaultCoords;
+			atlas.coordinates = savedCoords;
 		}
 
 		
@@ -751,22 +751,22 @@ namespace MeshCreatorsGeometry
 			int numNotNullMeshes = 0;
 			for(int i=0; i<meshes.Length; i++) if(null != meshes[i])	numNotNullMeshes ++;
 			
-			CombineInstance[] inner = new CombineInstance[numNotNullMeshes];
+			CombineInstance[] combine = new CombineInstance[numNotNullMeshes];
 			
 			int numMeshes = 0;
 			
 			for(int i=0; i<meshes.Length; i++)	if(null != meshes[i])	
 			{
-				inner[numMeshes].mesh = meshes[i];
-				inner[numMeshes].subMeshIndex = 0;
-				inner[numMeshes].transform = Matrix4x4.identity;
+				combine[numMeshes].mesh = meshes[i];
+				combine[numMeshes].subMeshIndex = 0;
+				combine[numMeshes].transform = Matrix4x4.identity;
 				
 				numMeshes ++;
 			}
 			
 			Mesh result = new Mesh();
 			
-			result.CombineMeshes(inner, false, false);
+			result.CombineMeshes(combine, false, false);
 			
 			return result;
 		}
