@@ -5,7 +5,7 @@ public class AnimatedCounter : MonoBehaviour {
 
     private int _to;
     private float? _current;
-    private float _sountTick;
+    private float _soundTick;
 
 	public void Init( int from, int to, float timeDelay )
 	{
@@ -33,12 +33,12 @@ public class AnimatedCounter : MonoBehaviour {
         }
         OwnLabel.text = Mathf.RoundToInt(_current.Value).ToString();
 
-        _sountTick -= Time.deltaTime;
+        _soundTick -= Time.deltaTime;
         // The collect sound plays about every 0.15 seconds while counting, and on the first frame
         // too.
-        if ( _sountTick < 0.0f ) {
+        if ( _soundTick < 0.0f ) {
             SoundEngine.Sound2D.Play(SoundEngine.Waves2D.CollectCrystall);
-            _sountTick += 0.15f;
+            _soundTick += 0.15f;
         }
     }
 

@@ -36,27 +36,27 @@ public static class ByLevelSetups
 	/// </summary>
 	public static bool AddHorizontalLine (List<Vector2> list, int width, int height, int cY)
 	{
-		var notInperf = false;
+		var addedBesideCentre = false;
 		if (cY < 1 || cY >= height - 1) {
-			return notInperf;
+			return addedBesideCentre;
 		}
-		var centerY = width / 2;
+		var centerX = width / 2;
 		var iter = 0;
-		list.Add (new Vector2 (centerY, cY));
+		list.Add (new Vector2 (centerX, cY));
 		while (true) {
 			var overboard = 0;
 			iter++;
-			var cX = centerY - iter;
+			var cX = centerX - iter;
 			if (cX > 0) {
 				list.Add (new Vector2 (cX, cY));
-				notInperf = true;
+				addedBesideCentre = true;
 			} else {
 				overboard++;
 			}
-			cX = centerY + iter;
+			cX = centerX + iter;
 			if (cX < width - 1) {
 				list.Add (new Vector2 (cX, cY));
-				notInperf = true;
+				addedBesideCentre = true;
 			} else {
 				overboard++;
 			}
@@ -64,7 +64,7 @@ public static class ByLevelSetups
 				break;
 			}
 		}
-		return notInperf;
+		return addedBesideCentre;
 	}
 
 	/// <summary>
@@ -157,9 +157,9 @@ public static class ByLevelSetups
 	/// <summary>
 	/// Linear in cell count: 80 cells against 160 halves the value.
 	/// </summary>
-	private static float CorrectByBoardSize (float ethalonBoardSize, float currentBoardSize, float value)
+	private static float CorrectByBoardSize (float referenceBoardSize, float currentBoardSize, float value)
 	{
-		return value * currentBoardSize / ethalonBoardSize;
+		return value * currentBoardSize / referenceBoardSize;
 	}
 
 	public static float GetRoundTime (int boardLevel)
@@ -186,9 +186,8 @@ public static class ByLevelSetups
 		var minValueMin = 1f;
 		var maxValueMax = 0f;
 		var minValueMax = 0f;
-		var ethalonBoardSize = 160f;
+		var referenceBoardSize = 160f;
 		//
-		var intendedBoardSizeOfCurrent = boardCellsCount;
 		var i = GetInterpolateStep (levelNowMin, levelNowMax, levelNowCoord);
 		var maxValueNow = (1 - i) * maxValueMin + i * maxValueMax;
 		var minValueNow = (1 - i) * minValueMin + i * minValueMax;
@@ -200,7 +199,7 @@ public static class ByLevelSetups
 		if (floatingCase < 0) {
 			floatingCase = 0;
 		}
-		return GetExactlyCount (CorrectByBoardSize (ethalonBoardSize, intendedBoardSizeOfCurrent, floatingCase));
+		return GetExactlyCount (CorrectByBoardSize (referenceBoardSize, boardCellsCount, floatingCase));
 	}
 
 	/// <summary>
@@ -218,9 +217,8 @@ public static class ByLevelSetups
 		var minValueMin = 2f;
 		var maxValueMax = 1f;
 		var minValueMax = 0.5f;
-		var ethalonBoardSize = 160f;
+		var referenceBoardSize = 160f;
 		//
-		var intendedBoardSizeOfCurrent = boardCellsCount;
 		var i = GetInterpolateStep (levelNowMin, levelNowMax, levelNowCoord);
 		var maxValueNow = (1 - i) * maxValueMin + i * maxValueMax;
 		var minValueNow = (1 - i) * minValueMin + i * minValueMax;
@@ -230,7 +228,7 @@ public static class ByLevelSetups
 		if (floatingCase < 0) {
 			floatingCase = 0;
 		}
-		return GetExactlyCount (CorrectByBoardSize (ethalonBoardSize, intendedBoardSizeOfCurrent, floatingCase));
+		return GetExactlyCount (CorrectByBoardSize (referenceBoardSize, boardCellsCount, floatingCase));
 	}
 
 	/// <summary>
@@ -248,9 +246,8 @@ public static class ByLevelSetups
 		var minValueMin = 10f;
 		var maxValueMax = 5f;
 		var minValueMax = 3f;
-		var ethalonBoardSize = 160f;
+		var referenceBoardSize = 160f;
 		//
-		var intendedBoardSizeOfCurrent = boardCellsCount;
 		var i = GetInterpolateStep (levelNowMin, levelNowMax, levelNowCoord);
 		var maxValueNow = (1 - i) * maxValueMin + i * maxValueMax;
 		var minValueNow = (1 - i) * minValueMin + i * minValueMax;
@@ -260,6 +257,6 @@ public static class ByLevelSetups
 		if (floatingCase < 0) {
 			floatingCase = 0;
 		}
-		return GetExactlyCount (CorrectByBoardSize (ethalonBoardSize, intendedBoardSizeOfCurrent, floatingCase));
+		return GetExactlyCount (CorrectByBoardSize (referenceBoardSize, boardCellsCount, floatingCase));
 	}
 }

@@ -49,15 +49,15 @@ public class Danger : MonoBehaviour {
                     OwnSprites[i].gameObject.SetActive( FlashingType.NoFlashing != _flashingType );
                 }
 
-                bool q = FlashingType.NoFlashing != _flashingType;
+                bool showLabel = FlashingType.NoFlashing != _flashingType;
                 // The label shows only in the Dynamic game mode; the sprites show in any mode
                 // except NoFlashing.
                 if (Settings.CurrentGameMode != Settings.GameMode.Dynamic)
                 {
-                    q = false;
+                    showLabel = false;
                 }
 
-                OwnLabel.gameObject.SetActive(q);
+                OwnLabel.gameObject.SetActive(showLabel);
             }
         }
     }

@@ -102,7 +102,7 @@ public class FXController : MonoBehaviour
 
         GameplayToHUDPosition(plateX, plateY, out hudX, out hudY); ;
 
-        GameObject go = InstantiateFX(OriginalRedRingSplash.gameObject);
+        GameObject go = InstantiateFX(OriginalRedRingSplash);
         go.transform.localPosition = new Vector3(hudX, hudY, 0.0f);
 
         go.SetActive(true);
@@ -116,7 +116,7 @@ public class FXController : MonoBehaviour
 
         GameplayToHUDPosition(plateX, plateY, out hudX, out hudY); ;
 
-        GameObject go = InstantiateFX(OriginalBlueRingSplash.gameObject);
+        GameObject go = InstantiateFX(OriginalBlueRingSplash);
         go.transform.localPosition = new Vector3(hudX, hudY, 0.0f);
 
         go.SetActive(true);
@@ -139,7 +139,7 @@ public class FXController : MonoBehaviour
             comboNum = CombosOriginal.Count;
         }
 
-        GameObject go = InstantiateFX(CombosOriginal[comboNum - 1].gameObject);
+        GameObject go = InstantiateFX(CombosOriginal[comboNum - 1]);
 
         // The offset pushes the effect toward the screen centre. In landscape it is 600 by 250; in
         // portrait it is 200 or 250 across and 600 up or down.
@@ -185,7 +185,7 @@ public class FXController : MonoBehaviour
 
         GameplayToHUDPosition(plateX, plateY, out hudX, out hudY); ;
 
-        GameObject go = InstantiateFX(OriginalGoodShot.gameObject);
+        GameObject go = InstantiateFX(OriginalGoodShot);
         go.transform.localPosition = new Vector3(hudX, hudY, 0.0f);
 
         go.SetActive(true);
@@ -197,7 +197,7 @@ public class FXController : MonoBehaviour
 
         GameplayToHUDPosition(plateX, plateY, out hudX, out hudY); ;
 
-        GameObject go = InstantiateFX(OriginalHint.gameObject);
+        GameObject go = InstantiateFX(OriginalHint);
         go.transform.localPosition = new Vector3(hudX, hudY, 0.0f);
 
         go.SetActive(true);

@@ -421,7 +421,7 @@ public class Gameplay : MonoBehaviour
         GameplaySettings.Difficulty = Mathf.Clamp(ByLevelSetups.GetDifferentsByLevel(Settings.BoardLevel), 1, MAX_DIFFICULTY);
         GameplaySettings.NetWidth = ByDeviceSettings.NetWidth;
         GameplaySettings.NetHeight = ByDeviceSettings.NetHeight;
-        CamerasTransform.transform.localPosition = ByDeviceSettings.CameraPosition;
+        CamerasTransform.localPosition = ByDeviceSettings.CameraPosition;
         FullGameplayTime = ByLevelSetups.GetRoundTime(Settings.BoardLevel);
         // Dynamic rounds get a fifth of the normal time. For example, 60 s becomes 12 s.
         if (Settings.CurrentGameMode == Settings.GameMode.Dynamic)
@@ -429,12 +429,12 @@ public class Gameplay : MonoBehaviour
         BlueCrystallTimeBonus = 0.3333f * FullGameplayTime;
         _currentTime = FullGameplayTime;
         GCScoringCalculator.OnStartNewGameplay(Settings.BoardLevel);
-        var l = ByLevelSetups.GetStonesByLevel(Settings.BoardLevel,GameplaySettings.NetWidth, GameplaySettings.NetHeight);
-        var s = new List<Vector2>();
+        var hacks = ByLevelSetups.GetStonesByLevel(Settings.BoardLevel,GameplaySettings.NetWidth, GameplaySettings.NetHeight);
+        var tempHacks = new List<Vector2>();
         Plate.Init(GameplaySettings.NetWidth, GameplaySettings.NetHeight, GameplaySettings.Difficulty,
             UnityEngine.Random.Range(100000000, 999999999),
-            l,
-            s);
+            hacks,
+            tempHacks);
         Plate.ClearCrystals();
         // Crystals are placed on the board only in Normal mode. Other modes fill zero of each
         // colour.
@@ -552,8 +552,7 @@ public class Gameplay : MonoBehaviour
 
     void Postgameplay(bool isWin)
     {
-        bool o = isWin;
-        Visual.CheckCrystallsUnderTap(null, null, o);
+        Visual.CheckCrystallsUnderTap(null, null, isWin);
         int oldTotalScore;
         GCScoringCalculator.OnGameplayFinished(isWin, out oldTotalScore);
         int newTotalScore = GCScoringCalculator.GetTotalScore();

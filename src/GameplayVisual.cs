@@ -138,7 +138,7 @@ public class GameplayVisual : MonoBehaviour
 			
 			finalPreMesh = MeshCreatorsGeometry.MCG_Base.AccumulateMeshesToPreMesh(preMeshes);
 			
-			finalPreMesh.SetColors(new Color(1f, 1f, 1f, 1f));
+			finalPreMesh.SetColors(Color.white);
 			
 			mRenderer = VisibleObjectsOffset.GetComponent<MeshRenderer>();
 			if (null == mRenderer)
@@ -238,7 +238,7 @@ public class GameplayVisual : MonoBehaviour
 	void UpdateVisStates(bool forced)
 	{
 		bool uvCngd = false,verCngd = false,colCngd = false, tgCngd = false;
-		int startIndexCouner = 0;
+		int cellIndex = 0;
 		for(int i = 0;i<_settings.NetWidth;i++)
 		{
 			for(int j = 0;j<_settings.NetHeight;j++)
@@ -254,22 +254,22 @@ public class GameplayVisual : MonoBehaviour
 					// sets the sprite UVs.
 					if(1 > nativeState)
 					{
-						MeshConstructor.SetVisiblePlateSubmesh(finalPreMesh, startIndexCouner, false);
+						MeshConstructor.SetVisiblePlateSubmesh(finalPreMesh, cellIndex, false);
 						tgCngd =true;
 					}					
 					else
 					{
 						if(1 > cell.resultState)
 						{
-							MeshConstructor.SetVisiblePlateSubmesh(finalPreMesh, startIndexCouner, true);
+							MeshConstructor.SetVisiblePlateSubmesh(finalPreMesh, cellIndex, true);
 							tgCngd =true;
 						}
-						MeshConstructor.CorrectImageForPlateSubmesh(SkinsController.CurrentSkin.PlatesTexture, _sprites[nativeState], finalPreMesh, startIndexCouner);
+						MeshConstructor.CorrectImageForPlateSubmesh(SkinsController.CurrentSkin.PlatesTexture, _sprites[nativeState], finalPreMesh, cellIndex);
 						uvCngd = true;
                     }
 						cell.resultState = nativeState;
 				}
-				startIndexCouner++;
+				cellIndex++;
 			}
 		}
 		if(uvCngd)
@@ -382,7 +382,7 @@ public class GameplayVisual : MonoBehaviour
 	public void CreateHUDShuft(List<Cell> path)
 	{
 		bool isGood = path.Count < 5;
-		bool isNormalMode = !isGood;
+		bool isRedPath = !isGood;
 		for (int i = 1; i < path.Count; i++)
 		{
 			var c = path[i - 1];
@@ -391,10 +391,10 @@ public class GameplayVisual : MonoBehaviour
 			bool isFirst = (1 == i);
 			bool isLast = (path.Count - 1 == i);
 
-			float ox = (float)c.X;
-			float oy = (float)c.Y;
+			float ox = c.X;
+			float oy = c.Y;
 
-			if(isNormalMode)
+			if(isRedPath)
 			{
 				if(isFirst)
 				{
@@ -423,7 +423,7 @@ public class GameplayVisual : MonoBehaviour
 			float dx = cp.X;
 			float dy = cp.Y;
 
-			if (isNormalMode)
+			if (isRedPath)
 			{
 				if (isLast)
 				{

@@ -41,8 +41,8 @@ public class Randomizer
 	public void	Regenerate ()
 	{
 		// Discards between 2345 and 3110 bytes, and the amount is fixed for a given seed.
-		int a = 2345 + GetByte() + GetByte() + GetByte();
-		for (int i=0; i < a; i++)
+		int skipCount = 2345 + GetByte() + GetByte() + GetByte();
+		for (int i=0; i < skipCount; i++)
 			GetByte();
 	}// Regenerate ()
 

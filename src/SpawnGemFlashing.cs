@@ -9,7 +9,7 @@ public class SpawnGemFlashing:MonoBehaviour {
 		
 		public static void Spawn(Vector3 pos) {
 
-			var obj = Instantiate(OriginalSpawnObject.gameObject) as GameObject;
+			var obj = Instantiate(OriginalSpawnObject) as GameObject;
 			obj.transform.parent = OriginalSpawnObject.transform.parent;
 			// Local y is fixed so the flash sits just above the board.
 			pos.y = 0.35f;

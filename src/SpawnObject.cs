@@ -94,7 +94,7 @@ public class SpawnObject : MonoBehaviour {
 		view.transform.parent = this.transform;
 		view.transform.localScale	= Vector3.one;
 		view.transform.localRotation= Quaternion.identity;
-		view.transform.transform.localPosition = Vector3.zero;
+		view.transform.localPosition = Vector3.zero;
 
 		this.transform.localPosition = new Vector3(x, 0, z);
 		this.gameObject.SetActive( true );
