@@ -48,9 +48,9 @@ public class Button : ButtonHelper
 		_ownCaptionLabel = (null == t) ? null : t.gameObject.GetComponent<UILabel>();
 		
 		// Reuses an existing collider so repeated wake-ups never stack a second one.
-		BoxCollider b = gameObject.GetComponent<BoxCollider>();
-		if ( null == b ) {
-			b = gameObject.AddComponent<BoxCollider>();
+		BoxCollider boxCollider = gameObject.GetComponent<BoxCollider>();
+		if ( null == boxCollider ) {
+			boxCollider = gameObject.AddComponent<BoxCollider>();
 		}
 		
 		if ( null != _backgroundSprite ) {
@@ -66,12 +66,12 @@ public class Button : ButtonHelper
 			_backgroundPressedSprite.gameObject.SetActive( false );
 		}
 		
-		b.center = Vector3.zero;
+		boxCollider.center = Vector3.zero;
 		// With Width 500 and a factor of 1.2 the tap zone is 600 wide; factors above 1 widen it
 		// past the visible sprite.
 		float s_x = TapZoneXScaleFactor * Width;
 		float s_y = TapZoneYScaleFactor * Height;
-		b.size = new Vector3( s_x, s_y, 1.0f );
+		boxCollider.size = new Vector3( s_x, s_y, 1.0f );
 	}
 
 	public float Width = 500.0f;

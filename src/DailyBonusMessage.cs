@@ -22,7 +22,7 @@ public class DailyBonusMessage : MonoBehaviour
 	private Inventory.InventoryItemType prizeItem;
 	private int prizeCount;
 
-	private int prevAng = -1;
+	private int prevSector = -1;
 
 	public void Init(MessageBox ownMBox)
 	{
@@ -44,7 +44,7 @@ public class DailyBonusMessage : MonoBehaviour
 	/// Maps an angle to one of eight 45-degree sectors, 0..7; negative angles are wrapped first,
 	/// e.g. -100 becomes 260, which gives sector 5.
 	/// </summary>
-	private int getIntByAngle(float angle)
+	private int getSectorByAngle(float angle)
 	{
 		int ret = Mathf.RoundToInt(angle);
 		while (ret < -720)
@@ -71,11 +71,11 @@ public class DailyBonusMessage : MonoBehaviour
 
 		Rotator.transform.localRotation = Quaternion.Euler(0, 0, _angle);
 
-		int curInt = getIntByAngle(_angle);
+		int curSector = getSectorByAngle(_angle);
 		// Ticks once each time a sector boundary is crossed.
-		if (prevAng != curInt)
+		if (prevSector != curSector)
 		{
-			prevAng = curInt;
+			prevSector = curSector;
 			SoundEngine.Sound2D.Play(SoundEngine.Waves2D.Tick);
 		}
 
@@ -83,7 +83,7 @@ public class DailyBonusMessage : MonoBehaviour
 		{
 			_step = null;
 			// Each case must match the sector artwork on the wheel.
-			switch (curInt)
+			switch (curSector)
 			{
 				case 0:
 					prizeItem = Inventory.InventoryItemType.YellowCrystal;

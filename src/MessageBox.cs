@@ -26,10 +26,10 @@ public class MessageBox : MonoBehaviour {
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = Vector3.one;
 
-        MessageBox boxs = go.GetComponent<MessageBox>();
-        boxs.Init();
+        MessageBox box = go.GetComponent<MessageBox>();
+        box.Init();
 
-        return boxs;
+        return box;
     }
 
     public void Init()

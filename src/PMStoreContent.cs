@@ -9,7 +9,7 @@ public class PMStoreContent : PMContent
 	public GameObject NotAvailableMessage;
 	public GameObject StoreContent;
 
-	private bool ButtonResumeIsDefaultEnable;
+	private bool _buttonCloseWasActive;
 
 	private void Start()
 	{
@@ -56,34 +56,34 @@ public class PMStoreContent : PMContent
 		// be left mid-purchase.
 		_parentWnd.ButtonClose.gameObject.SetActive(false);
 		ButtonBack.gameObject.SetActive(false);
-		NotAvailableMessage.gameObject.SetActive(false);
-		StoreContent.gameObject.SetActive(false);
-		Spin.gameObject.SetActive(true);
+		NotAvailableMessage.SetActive(false);
+		StoreContent.SetActive(false);
+		Spin.SetActive(true);
 	}
 
 	private void SetStoreNotAvailable()
 	{
-		_parentWnd.ButtonClose.gameObject.SetActive(ButtonResumeIsDefaultEnable);
+		_parentWnd.ButtonClose.gameObject.SetActive(_buttonCloseWasActive);
 		ButtonBack.gameObject.SetActive(true);
-		StoreContent.gameObject.SetActive(false);
-		Spin.gameObject.SetActive(false);
-		NotAvailableMessage.gameObject.SetActive(true);
+		StoreContent.SetActive(false);
+		Spin.SetActive(false);
+		NotAvailableMessage.SetActive(true);
 	}
 
 	public void SetStore()
 	{
-		_parentWnd.ButtonClose.gameObject.SetActive(ButtonResumeIsDefaultEnable);
+		_parentWnd.ButtonClose.gameObject.SetActive(_buttonCloseWasActive);
 		ButtonBack.gameObject.SetActive(true);
-		StoreContent.gameObject.SetActive(true);
-		Spin.gameObject.SetActive(false);
-		NotAvailableMessage.gameObject.SetActive(false);
+		StoreContent.SetActive(true);
+		Spin.SetActive(false);
+		NotAvailableMessage.SetActive(false);
 	}
 
 	private void OnEnable()
 	{
 		// Remembers whether the close button was visible when the store opened, so hiding it
 		// during a spin can be undone.
-		ButtonResumeIsDefaultEnable = _parentWnd.ButtonClose.gameObject.activeSelf;
+		_buttonCloseWasActive = _parentWnd.ButtonClose.gameObject.activeSelf;
 		SetSpin();
 		// Every time the store opens, it shows the spinner until the shop reports whether it is
 		// available.

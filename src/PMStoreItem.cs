@@ -41,8 +41,8 @@ public class PMStoreItem : MonoBehaviour
 	private void OnPurchaseClick()
 	{
 		// A non-consumable the player already owns can't be bought twice.
-		bool isTurnedOnItem = !_shopItem.IsConsumable && _inventoryItem.IsHave();
-		if (isTurnedOnItem)
+		bool alreadyOwned = !_shopItem.IsConsumable && _inventoryItem.IsHave();
+		if (alreadyOwned)
 			return;
 
 		StoreContent.SetSpin();

@@ -25,7 +25,7 @@ public class SelectBoardLevelDialog : MonoBehaviour
 		if (Settings.PlayerLevel == 1)
 			return 0.0f;
 
-		return (level - 1.0f) / (float)(Settings.PlayerLevel - 1);
+		return (level - 1.0f) / (Settings.PlayerLevel - 1);
 	}
 
 	public void Init(MessageBox ownMBox)

@@ -39,14 +39,14 @@ public class StartButtonController : MonoBehaviour
 			pos.y = 28.7f;
 			LabelX.gameObject.SetActive(false);
 			LabelPrice.gameObject.SetActive(false);
-			CrystalSprite.gameObject.SetActive(false);
+			CrystalSprite.SetActive(false);
 		}
 		else
 		{
 			pos.y = 69.4f;
 			LabelX.gameObject.SetActive(true);
 			LabelPrice.gameObject.SetActive(true);
-			CrystalSprite.gameObject.SetActive(true);
+			CrystalSprite.SetActive(true);
 			LabelPrice.text = price.ToString();
 		}
 
