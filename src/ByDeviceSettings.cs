@@ -74,10 +74,9 @@ public static class ByDeviceSettings
 		var screenHeightInCells = inchHeight * _netWidth / inchWidth;
 		var usableHeightInCells = screenHeightInCells * (1f - hP);
 		// The 0.09 lets 16.92 count as 17 instead of truncating to 16.
-		_netHeight = (int)(screenHeightInCells * (1f - hP) + 0.09f);
+		_netHeight = (int)(usableHeightInCells + 0.09f);
 		var bottomSpace = screenHeightInCells * hP - (screenHeightInCells - _netHeight) * 0.5f;
-		var camZ = bottomSpace;
-		_camPosition = new Vector3 (0, aB, camZ);
+		_camPosition = new Vector3 (0, aB, bottomSpace);
 		_freeBottomSpace = 1f - hP - _netHeight / screenHeightInCells;
 		_inited = true;
 	}

@@ -80,8 +80,8 @@ public class GoogleIABEventListener : MonoBehaviour
         String[] allIDs = Shop.GetAllIAPIDs();
 
         string log_ids = String.Empty;
-        foreach (String i in allIDs)
-            log_ids = log_ids + i + " ";
+        foreach (String id in allIDs)
+            log_ids = log_ids + id + " ";
         HUDManager.AddLog("Products = " + log_ids);
         GoogleIAB.queryInventory(allIDs);
     }

@@ -10,7 +10,7 @@ public	class	LocalNotificationsManager : MonoBehaviour
 	/// 22 h 59 min, i.e. 1379 minutes, so a bonus shown at 20:00 allows the next one from 18:59 the
 	/// following day.
 	/// </summary>
-	private	const int			NTIME_1440	= 22*60+59;
+	private	const int			NEXT_BONUS_MINUTES	= 22*60+59;
 
 	//---------------------------------------------------------------------------
 
@@ -50,21 +50,19 @@ public	class	LocalNotificationsManager : MonoBehaviour
 
 	static DateTime CorrectNight2MorningTime (DateTime msgTime)
 	{
-		DateTime	nTime	= msgTime;
-
 		// Seconds since midnight. Before 07:00 moves to 07:00 the same day, and after 23:00 moves
 		// to 07:00 the next day. For example, 23:30 is 84600, and adding 86400-84600+25200=27000 s
 		// gives 07:00.
-		int		timeOffset		= (nTime.Hour*60 + nTime.Minute)*60 + nTime.Second;
+		int		timeOffset		= (msgTime.Hour*60 + msgTime.Minute)*60 + msgTime.Second;
 		int		MaxTimeOffset	= 24 * 60 * 60;
 		int		dayEnd			= MaxTimeOffset - (1*60*60);
 		int		dayStart		= 7 * 60 * 60;
 		if (timeOffset < dayStart)
-			return nTime.AddSeconds(dayStart-timeOffset);
+			return msgTime.AddSeconds(dayStart-timeOffset);
 		else if (timeOffset > dayEnd)
-			return nTime.AddSeconds(MaxTimeOffset-timeOffset+dayStart);
+			return msgTime.AddSeconds(MaxTimeOffset-timeOffset+dayStart);
 
-		return nTime;
+		return msgTime;
 	}
 
 	private	void	ClearNotifications ()
@@ -111,7 +109,7 @@ public	class	LocalNotificationsManager : MonoBehaviour
 		{
 			UIMessages.CreateDailyBonusMessage();
 
-			nextBonusCheckTime = (int)((DateTime.Now.AddMinutes(NTIME_1440) - baseTime)).TotalMinutes;
+			nextBonusCheckTime = (int)((DateTime.Now.AddMinutes(NEXT_BONUS_MINUTES) - baseTime)).TotalMinutes;
 			PlayerPrefs.SetInt(DBKey, nextBonusCheckTime);
 		}
 		else

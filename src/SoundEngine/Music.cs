@@ -22,7 +22,7 @@ namespace SoundEngine
             {
                 volume = Mathf.Clamp01(value);
 
-                if (IsCurrentIndexValide())
+                if (IsCurrentIndexValid())
                     Instance.playList[Instance.currentTrackIndex].Volume = Instance.playList[Instance.currentTrackIndex].Volume;
             }
         }
@@ -117,7 +117,7 @@ namespace SoundEngine
             return string.Empty;
         }
 
-        static bool IsCurrentIndexValide()
+        static bool IsCurrentIndexValid()
         {
             return Instance.playList.Count > Instance.currentTrackIndex;
         }
@@ -233,7 +233,7 @@ namespace SoundEngine
         {
             get
             {
-                return IsCurrentIndexValide() ? playList[currentTrackIndex].TrackName : "no tracks loaded";
+                return IsCurrentIndexValid() ? playList[currentTrackIndex].TrackName : "no tracks loaded";
             }
         }
 
@@ -253,7 +253,7 @@ namespace SoundEngine
 
         void Update()
         {
-            if (IsCurrentIndexValide() && !playList[currentTrackIndex].isPlaying && isPlaying)
+            if (IsCurrentIndexValid() && !playList[currentTrackIndex].isPlaying && isPlaying)
                 if (autoNext)
                     Next();
                 else
@@ -279,7 +279,7 @@ namespace SoundEngine
 
         void play()
         {
-            if (IsCurrentIndexValide())
+            if (IsCurrentIndexValid())
             {
                 playList[currentTrackIndex].Play();
                 isPlaying = true;
@@ -288,7 +288,7 @@ namespace SoundEngine
 
         void stop()
         {
-            if (IsCurrentIndexValide())
+            if (IsCurrentIndexValid())
             {
                 playList[currentTrackIndex].Stop();
                 isPlaying = false;
@@ -297,7 +297,7 @@ namespace SoundEngine
 
         void pause()
         {
-            if (IsCurrentIndexValide())
+            if (IsCurrentIndexValid())
             {
                 playList[currentTrackIndex].Pause();
                 isPlaying = false;

@@ -29,14 +29,14 @@ namespace SoundEngine
             }
         }
 
-        private float oldVloume = 1f;
+        private float oldVolume = 1f;
         private enum StateType { off, on, off_To_On, on_To_Off };
         private StateType oldState = StateType.off;
         private StateType state = StateType.off;
 
         private void Start()
         {
-            oldVloume = Volume;
+            oldVolume = Volume;
             prelude = gameObject.AddComponent<AudioSource>();
             body = gameObject.AddComponent<AudioSource>();
             ending = gameObject.AddComponent<AudioSource>();
@@ -44,10 +44,10 @@ namespace SoundEngine
             Debug.Log(string.Format("{0}{1}/{2}{3}", FilesPath, SoundTrack, prelude_prefix, SoundTrack));
 
             AudioClip preludeAudioClip = Resources.Load(string.Format("{0}{1}/{2}{3}", FilesPath, SoundTrack, prelude_prefix, SoundTrack)) as AudioClip;
-            AudioClip bodyAudipClip = Resources.Load(string.Format("{0}{1}/{2}{3}", FilesPath, SoundTrack, body_prefix, SoundTrack)) as AudioClip;       
-            AudioClip endingAudipClip = Resources.Load(string.Format("{0}{1}/{2}{3}", FilesPath, SoundTrack, ending_prefix, SoundTrack)) as AudioClip;
+            AudioClip bodyAudioClip = Resources.Load(string.Format("{0}{1}/{2}{3}", FilesPath, SoundTrack, body_prefix, SoundTrack)) as AudioClip;       
+            AudioClip endingAudioClip = Resources.Load(string.Format("{0}{1}/{2}{3}", FilesPath, SoundTrack, ending_prefix, SoundTrack)) as AudioClip;
 
-            if (null == preludeAudioClip || null == bodyAudipClip || null == endingAudipClip)
+            if (null == preludeAudioClip || null == bodyAudioClip || null == endingAudioClip)
             {
                 Debug.LogError("Error loading track from resources");
                 return;
@@ -56,10 +56,10 @@ namespace SoundEngine
             prelude.clip = preludeAudioClip;
             prelude.volume = Volume;
 
-            body.clip = bodyAudipClip;
+            body.clip = bodyAudioClip;
             body.volume = Volume;
 
-            ending.clip = endingAudipClip;
+            ending.clip = endingAudioClip;
             ending.volume = Volume;
                 
             body.loop = true;
@@ -74,12 +74,12 @@ namespace SoundEngine
 
         private void Update()
         {
-            if (!Mathf.Approximately(Volume, oldVloume))
+            if (!Mathf.Approximately(Volume, oldVolume))
             {
                 prelude.volume = Volume;
                 body.volume = Volume;
                 ending.volume = Volume;
-                oldVloume = Volume;
+                oldVolume = Volume;
             }
 
             if (TurnOn && state == StateType.off)

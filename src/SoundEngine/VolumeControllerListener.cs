@@ -7,10 +7,10 @@ namespace SoundEngine {
     /// </summary>
     public class VolumeControllerListener : MonoBehaviour {
         private AudioSource _ownAudioSource;
-        private bool _osOwnSourcePaused;
+        private bool _isPausedByGameplay;
         protected bool IsPausedByGameplay {
-            get { return _osOwnSourcePaused;  }
-            set { _osOwnSourcePaused = value; }
+            get { return _isPausedByGameplay;  }
+            set { _isPausedByGameplay = value; }
         }
 
         /// <summary>
