@@ -12,7 +12,7 @@ public class PlateTests : GameTest
 	static void Deal(float kinds, string layout, int seed = 1)
 	{
 		string[] rows = layout.Split('/');
-		List<Vector2> stones = new List<Vector2>(), temp = new List<Vector2>();
+		List<Vector2> stones = new List<Vector2>(), tempStones = new List<Vector2>();
 		for (int y = 0; y < rows.Length; y++)
 			for (int x = 0; x < rows[0].Length; x++)
 			{
@@ -20,9 +20,9 @@ public class PlateTests : GameTest
 				if (c == '#')
 					stones.Add(new Vector2(x, y));
 				if (c == '~')
-					temp.Add(new Vector2(x, y));
+					tempStones.Add(new Vector2(x, y));
 			}
-		Plate.Init(rows[0].Length, rows.Length, kinds, seed, stones, temp);
+		Plate.Init(rows[0].Length, rows.Length, kinds, seed, stones, tempStones);
 	}
 
 	static string Cells(IEnumerable<Cell> cells)

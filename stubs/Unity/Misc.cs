@@ -152,7 +152,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Reads a prefab file (see DESIGN "Prefab files") into a GameObject tree outside the scene.
+	// Reads a prefab file into a GameObject tree outside the scene.
 	internal static class Prefab
 	{
 		static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
